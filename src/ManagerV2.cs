@@ -68,6 +68,7 @@ namespace Com.Velderio.SimpleHostile
 
         private Vignette vig;
         #endregion
+        private GameObject WinImage;
         
         public void OnPhotonSerializeView(PhotonStream r_stream, PhotonMessageInfo r_message)
         {
@@ -113,7 +114,8 @@ namespace Com.Velderio.SimpleHostile
         private void Start()
         {
             photonView.RPC(nameof(Add), RpcTarget.MasterClient);
-            GameObject.Find("HUD/GameplayStuff/WinImage").gameObject.SetActive(false);
+            WinImage = GameObject.Find("HUD/GameplayStuff/WinImage");
+            WinImage.SetActive(false);
             GameAlreadyRunning = false;
 
             IndicatorArrow = GameObject.Find("HUD/IndicatorArrow");
@@ -188,7 +190,7 @@ namespace Com.Velderio.SimpleHostile
             {
                 if (GameEnd == false)
                 {
-                    GameObject.Find("HUD/GameplayStuff/WinImage").gameObject.SetActive(true);
+                    WinImage.SetActive(true);
                     if (TeamAScore >= WinScore)
                     {
                         GameObject.Find("HUD/GameplayStuff/WinImage").GetComponent<Image>().sprite = TeamAWinImage;
