@@ -40,6 +40,7 @@ namespace UnityEngine
             }
             return null;
         }
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.Objects<T>(false).ToArray();
     }
 
     public sealed class GameObject : Object
