@@ -146,7 +146,6 @@ namespace Photon.Pun
         private const double FrameTime = 0.02;
         private static Room room;
         private static int nextActor;
-        private static int lastSceneViewId;
         private static readonly Dictionary<int, int> lastViewSubId = new Dictionary<int, int>();
         private static double serializeTimer;
 
@@ -238,7 +237,7 @@ namespace Photon.Pun
             try { go = Object.Instantiate(prefab, position, rotation); } finally { prefab.activeField = wasActive; }
             var views = new List<PhotonView>();
             CollectViews(go.transform, views);
-            foreach (var v in views) { v.Owner = owner; v.ViewID = owner == null ? AllocateSceneViewId() : AllocateViewId(owner.ActorNumber); }
+            foreach (var v in views) { v.Owner = owner; v.ViewID = AllocateViewId(owner); }
             go.SetActive(true);
             return go;
         }
@@ -249,31 +248,13 @@ namespace Photon.Pun
             for (int i = 0; i < t.childCount; i++) CollectViews(t.GetChild(i), into);
         }
 
-        private static HashSet<int> ViewIdsInUse() => new HashSet<int>(Engine.Objects<PhotonView>(true).Where(v => v != null).Select(v => v.ViewID));
-
-        private static int AllocateSceneViewId()
+        // As Photon gives them: actor * 1000 + n for a player's objects, and scene objects below 1000.
+        private static int AllocateViewId(Player owner)
         {
-            var used = ViewIdsInUse();
-            lastSceneViewId = Math.Max(lastSceneViewId, used.Where(id => id > 0 && id < 1000).DefaultIfEmpty(0).Max());
-            for (int n = 0; n < 999; n++)
-            {
-                lastSceneViewId = lastSceneViewId % 999 + 1;
-                if (!used.Contains(lastSceneViewId)) return lastSceneViewId;
-            }
-            throw new InvalidOperationException("AllocateSceneViewID() failed. The scene has no free view IDs left.");
-        }
-
-        private static int AllocateViewId(int actor)
-        {
-            var used = ViewIdsInUse();
-            lastViewSubId.TryGetValue(actor, out int sub);
-            for (int n = 0; n < 999; n++)
-            {
-                sub = sub % 999 + 1;
-                int id = actor * 1000 + sub;
-                if (!used.Contains(id)) { lastViewSubId[actor] = sub; return id; }
-            }
-            throw new InvalidOperationException($"AllocateViewID() failed. Player {actor} has no free view IDs left.");
+            if (owner == null) return Engine.Objects<PhotonView>(true).Select(v => v.ViewID).Where(id => id < 1000).DefaultIfEmpty(0).Max() + 1;
+            lastViewSubId.TryGetValue(owner.ActorNumber, out int n);
+            lastViewSubId[owner.ActorNumber] = ++n;
+            return owner.ActorNumber * 1000 + n;
         }
 
         private static void Callbacks(Action<MonoBehaviourPunCallbacks> call)
@@ -289,21 +270,16 @@ namespace Photon.Pun
         // The engine calls this once per frame, after LateUpdate.
         internal static void Tick()
         {
-            if (SerializationRate <= 0) return;
             serializeTimer += FrameTime;
-            double interval = 1.0 / SerializationRate;
-            if (serializeTimer + 1e-9 < interval) return;
-            serializeTimer -= interval;
-            if (serializeTimer >= interval) serializeTimer = 0;
-            if (room == null) return;
+            if (room == null || SerializationRate <= 0 || serializeTimer + 1e-9 < 1.0 / SerializationRate) return;
+            serializeTimer -= 1.0 / SerializationRate;
             foreach (var view in Engine.Objects<PhotonView>(false))
             {
-                if (view == null || !view.gameObject.activeInHierarchy || !view.IsMine || view.ObservedComponents == null) continue;
+                if (!view.IsMine) continue;
                 var info = new PhotonMessageInfo(LocalPlayer, view);
                 var stream = new PhotonStream(true, null);
-                foreach (var c in view.ObservedComponents.ToArray())
+                foreach (var obs in view.ObservedComponents.OfType<IPunObservable>().ToArray())
                 {
-                    if (c == null || !(c is IPunObservable obs)) continue;
                     try { obs.OnPhotonSerializeView(stream, info); }
                     catch (Exception e) { Engine.LogException(e); }
                 }
@@ -317,7 +293,6 @@ namespace Photon.Pun
             IsConnected = false;
             LocalPlayer = new Player(-1);
             nextActor = 0;
-            lastSceneViewId = 0;
             lastViewSubId.Clear();
             serializeTimer = 0;
             SendRate = 30;
