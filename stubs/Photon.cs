@@ -12,7 +12,6 @@ namespace Photon.Realtime
     {
         public int ActorNumber { get; internal set; }
         public string NickName { get; set; } = "";
-        public bool IsLocal => this == Photon.Pun.PhotonNetwork.LocalPlayer;
         public bool IsMasterClient => Photon.Pun.PhotonNetwork.MasterClient == this;
         internal Player(int actorNumber) { ActorNumber = actorNumber; }
         public override string ToString() => $"#{ActorNumber:00} '{NickName}'";
@@ -20,11 +19,9 @@ namespace Photon.Realtime
 
     public class Room
     {
-        public string Name { get; }
         internal readonly List<Player> Players = new List<Player>();
         internal Player MasterClient;
         public int PlayerCount => Players.Count;
-        internal Room(string name) { Name = name; }
     }
 }
 
@@ -51,7 +48,6 @@ namespace Photon.Pun
         private readonly List<object> data;
         private int readIndex;
         public bool IsWriting { get; }
-        public bool IsReading => !IsWriting;
         public PhotonStream(bool write, object[] incomingData) { IsWriting = write; data = incomingData == null ? new List<object>() : new List<object>(incomingData); }
         public void SendNext(object obj) { if (!IsWriting) throw new InvalidOperationException("Error: you cannot write/send to a stream that's not in writing mode."); data.Add(obj); }
         public object ReceiveNext() { if (IsWriting) throw new InvalidOperationException("Error: you cannot read this stream that you are writing!"); return data[readIndex++]; }
@@ -153,7 +149,6 @@ namespace Photon.Pun
         public static bool IsConnected { get; private set; }
         public static bool IsConnectedAndReady => IsConnected;
         public static Room CurrentRoom => room;
-        internal static bool InRoom => room != null;
         public static Player MasterClient => room?.MasterClient;
         public static bool IsMasterClient => room != null && room.MasterClient == LocalPlayer;
         public static int SendRate { get; set; } = 30;
@@ -177,7 +172,7 @@ namespace Photon.Pun
         public static bool CreateRoom(string roomName)
         {
             if (!IsConnected || room != null) { Debug.Log("CreateRoom failed. Client is " + (room != null ? "already in a room." : "not connected.")); return false; }
-            room = new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName);
+            room = new Room();
             LocalPlayer.ActorNumber = 1;
             nextActor = 2;
             room.Players.Add(LocalPlayer);

@@ -9,16 +9,13 @@ namespace UnityEngine.Rendering
 
     public class VolumeParameter<T>
     {
-        protected T m_Value;
-        public VolumeParameter(T value) { m_Value = value; }
-        public virtual T value { get => m_Value; set => m_Value = value; }
+        public T value;
+        public VolumeParameter(T value) { this.value = value; }
     }
 
     public class ClampedFloatParameter : VolumeParameter<float>
     {
-        public float min, max;
-        public ClampedFloatParameter(float value, float min, float max) : base(Mathf.Clamp(value, min, max)) { this.min = min; this.max = max; }
-        public override float value { get => m_Value; set => m_Value = Mathf.Clamp(value, min, max); }
+        public ClampedFloatParameter(float value, float min, float max) : base(value) { }
     }
 
     public class ColorParameter : VolumeParameter<Color>
@@ -39,7 +36,6 @@ namespace UnityEngine.Rendering
 
         public T Add<T>(bool overrides = false) where T : VolumeComponent
         {
-            if (TryGet(out T _)) throw new InvalidOperationException("Component already exists in the volume");
             var c = (T)Activator.CreateInstance(typeof(T), true);
             components.Add(c);
             return c;
@@ -48,8 +44,7 @@ namespace UnityEngine.Rendering
 
     public class Volume : Behaviour
     {
-        private VolumeProfile m_Profile;
-        public VolumeProfile profile { get => m_Profile ??= new VolumeProfile(); set => m_Profile = value; }
+        public VolumeProfile profile;
     }
 }
 
@@ -57,7 +52,7 @@ namespace UnityEngine.Rendering.Universal
 {
     public sealed class Vignette : VolumeComponent
     {
-        public ColorParameter color = new ColorParameter(Color.black);
+        public ColorParameter color = new ColorParameter(new Color(0, 0, 0));
         public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
     }
 }
