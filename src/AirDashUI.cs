@@ -35,14 +35,6 @@ namespace Com.Velderio.SimpleHostile
 
         public void RunNope()
         {
-            if (Fill == null)
-            {
-                Fill = AirDashSlider.GetComponentInChildren<Image>();
-                if (Fill == null)
-                {
-                    return;
-                }
-            }
             StopAllCoroutines();
             if (!flashing)
             {

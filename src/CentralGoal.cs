@@ -8,26 +8,14 @@ namespace Com.Velderio.SimpleHostile
         public Vector3 RandomRange = new Vector3(10f, 0f, 10f);
 
         private Vector3 startPos;
-        private bool startKnown;
 
-        // Start runs once Manager enables the goal; the scene has placed it by then.
-        void Start()
+        void Awake()
         {
-            RememberStart();
-        }
-
-        private void RememberStart()
-        {
-            if (!startKnown)
-            {
-                startPos = transform.position;
-                startKnown = true;
-            }
+            startPos = transform.position;
         }
 
         public void RandomizeGoalPos()
         {
-            RememberStart();
             transform.position = startPos + new Vector3(
                 Random.Range(-RandomRange.x, RandomRange.x),
                 Random.Range(-RandomRange.y, RandomRange.y),
@@ -41,18 +29,12 @@ namespace Com.Velderio.SimpleHostile
             {
                 return;
             }
-            Player player = other.attachedRigidbody != null
-                ? other.attachedRigidbody.GetComponent<Player>()
-                : other.GetComponentInParent<Player>();
+            Player player = other.GetComponentInParent<Player>();
             if (player == null || !player.photonView.IsMine || !player.BallAttached)
             {
                 return;
             }
             ManagerV2 mv2 = FindObjectOfType<ManagerV2>();
-            if (mv2 == null)
-            {
-                return;
-            }
 
             if (player.TeamA)
             {

@@ -24,7 +24,7 @@ namespace Com.Velderio.SimpleHostile
         void Start()
         {
             // ManagerV2.SoundCheck reads loop == true as "not playing".
-            if (OnMeChargeSound != null && !OnMeChargeSound.isPlaying)
+            if (!OnMeChargeSound.isPlaying)
             {
                 OnMeChargeSound.loop = true;
             }
@@ -92,11 +92,7 @@ namespace Com.Velderio.SimpleHostile
             }
             IsCharging = state;
 
-            ManagerV2 mv2 = FindObjectOfType<ManagerV2>();
-            if (mv2 != null && OnMeChargeSound != null)
-            {
-                mv2.SoundCheck(photonView.ViewID, state);
-            }
+            FindObjectOfType<ManagerV2>().SoundCheck(photonView.ViewID, state);
         }
     }
 }

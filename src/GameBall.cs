@@ -106,12 +106,7 @@ namespace Com.Velderio.SimpleHostile
 
         public void GoalThrow()
         {
-            CentralGoal goal = FindObjectOfType<CentralGoal>();
-            if (goal != null)
-            {
-                Release();
-                transform.position = goal.transform.position + Vector3.up * GoalThrowHeight;
-            }
+            transform.position = FindObjectOfType<CentralGoal>().transform.position + Vector3.up * GoalThrowHeight;
             RunAway();
         }
 
