@@ -375,8 +375,7 @@ namespace UnityEngine
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         const int DefaultRaycastLayers = ~(1 << 2);
-        [ThreadStatic] static HashSet<(Collider, Collider)> touching;
-        internal static HashSet<(Collider, Collider)> Touching => touching ??= new HashSet<(Collider, Collider)>();
+        internal static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) => Cast(origin, direction, maxDistance, DefaultRaycastLayers, out hitInfo);
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => Cast(origin, direction, maxDistance, layerMask, out _);
@@ -455,7 +454,7 @@ namespace UnityEngine
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && !(ra && !ra.isKinematic) && !(rb && !rb.isKinematic)) continue;
                     now.Add((a, b));
-                    if (Touching.Contains((a, b))) continue;
+                    if (touching.Contains((a, b))) continue;
                     if (trigger) { Send(a, "OnTriggerEnter", b); Send(b, "OnTriggerEnter", a); }
                     else { Send(a, "OnCollisionEnter", new Collision { collider = b }); Send(b, "OnCollisionEnter", new Collision { collider = a }); }
                 }
@@ -617,7 +616,7 @@ namespace UnityEngine
             foreach (var p in Resources.prefabs.Values) DestroyNow(p);
             all.Clear(); coroutines.Clear(); destroys.Clear(); Resources.prefabs.Clear();
             SceneManagement.SceneManager.Reset();
-            Physics.Touching.Clear();
+            Physics.touching.Clear();
             Input.Reset();
             Time.time = 0; Time.frameCount = 0;
             Cursor.lockState = CursorLockMode.None; Cursor.visible = true;
