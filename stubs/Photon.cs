@@ -73,7 +73,7 @@ namespace Photon.Pun
         public static PhotonView Find(int viewID)
         {
             if (viewID == 0) return null;
-            foreach (var v in Engine.Objects<PhotonView>(true)) if (v != null && v.ViewID == viewID) return v;
+            foreach (var v in Engine.Objects<PhotonView>(true)) if (v.ViewID == viewID) return v;
             return null;
         }
 
@@ -85,12 +85,10 @@ namespace Photon.Pun
                 case RpcTarget.Others: case RpcTarget.OthersBuffered: return;
                 case RpcTarget.MasterClient: if (!PhotonNetwork.IsMasterClient) return; break;
             }
-            if (this == null || gameObject == null) return;
             var info = new PhotonMessageInfo(PhotonNetwork.LocalPlayer, this);
             var calls = new List<(MonoBehaviour, MethodInfo, object[])>();
             foreach (var mb in GetComponents<MonoBehaviour>())
             {
-                if (mb == null) continue;
                 foreach (var m in RpcMethods(mb.GetType(), methodName))
                 {
                     var ps = m.GetParameters();
@@ -214,9 +212,8 @@ namespace Photon.Pun
             if (room == null || player == null || player == LocalPlayer || !room.Players.Remove(player)) return;
             if (room.MasterClient == player) room.MasterClient = LocalPlayer;
             Callbacks(cb => cb.OnPlayerLeftRoom(player));
-            var doomed = new HashSet<GameObject>();
             foreach (var v in Engine.Objects<PhotonView>(true))
-                if (v != null && v.Owner == player && doomed.Add(v.gameObject)) Object.Destroy(v.gameObject);
+                if (v.Owner == player) Object.Destroy(v.gameObject);
         }
 
         private static GameObject Spawn(Player owner, string prefabName, Vector3 position, Quaternion rotation)
@@ -256,7 +253,7 @@ namespace Photon.Pun
         {
             foreach (var cb in Engine.Objects<MonoBehaviourPunCallbacks>(false))
             {
-                if (cb == null || !cb.enabled || !cb.gameObject.activeInHierarchy) continue;
+                if (!cb.enabled) continue;
                 try { call(cb); }
                 catch (Exception e) { Engine.LogException(e); }
             }
