@@ -135,6 +135,7 @@ namespace Com.Velderio.SimpleHostile.Start
             var dummy = Root(roots, "Dummy", DummyPos);
             dummy.tag = "Dummy";
             Box(dummy, new Vector3(1, 2, 1));
+            Add<PhotonView>(dummy).ViewID = 2;   // scene view 2: Look sends the view ID of what it locks on to
 
             var zone = Root(roots, "SCheckG", ZonePos);
             zone.tag = "SCheckG";

@@ -270,6 +270,18 @@ namespace Tests
             Assert.False(icon.enabled);
             g.Do("key L", "frames 1");
             Assert.True(icon.enabled);
+            // The dummy, aimed at 2 degrees off its middle: locked while charging, the body turns to it.
+            var dummy = GameObject.Find("Dummy").transform.position - Me.transform.position;
+            g.Turn((float)(System.Math.Atan2(dummy.x, dummy.z) * 180 / System.Math.PI) - Yaw + 2);
+            g.Do("frames 1");
+            Assert.Equal(new Color(0.7f, 0.7f, 0.7f, 1), icon.color);
+            off = Vector3.Angle(Me.transform.forward, new Vector3(dummy.x, 0, dummy.z));
+            g.Do("mouse 0 20");
+            Assert.Equal(Color.red, icon.color);
+            Assert.True(Vector3.Angle(Me.transform.forward, new Vector3(dummy.x, 0, dummy.z)) < off - 1);
+            g.Do("frames 3");
+            Assert.Equal(new Color(0.7f, 0.7f, 0.7f, 1), icon.color);
+            Assert.DoesNotContain("Exception", g.Out.ToString());
         }
 
         [Fact]
