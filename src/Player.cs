@@ -793,7 +793,6 @@ namespace Com.Velderio.SimpleHostile
                 //Changed the Velocity vector to a forceMode. Prevents some issues with the walls not breaking when too fast. As well as limiting the max speed the player can achieve by making it more like acceleration and less speed upward.
                 rig.AddForce(thisforce * 10);
             }
-            rig.AddForce(thisforce * 10);
 
             if (grounded)
             {

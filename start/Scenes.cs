@@ -380,7 +380,7 @@ namespace Com.Velderio.SimpleHostile.Start
             var matB = new Material("Mat_TeamB");
             matInput.material = name == "PlayerA" ? matA : matB;
 
-            // Movement: steady walk about 4 units/s (mass 10, drag 1); air dash lifts about 5 units.
+            // Movement: steady walk about 3 units/s (mass 10, drag 1); air dash lifts about 5 units.
             player.speed = 300;
             player.BAttachedSpeed = 200;
             player.jumpForce = 300;

@@ -109,7 +109,7 @@ namespace Tests
             var fwd = me.transform.forward;
             g.Do("axis Vertical 1");
             Assert.True(g.Until(() => Mathf.Abs(me.weaponParent.localPosition.x) > 0.05f, 50));
-            g.Do("frames 40", "axis Vertical 0");
+            g.Do("frames 60", "axis Vertical 0");
             Assert.True(Vector3.Dot(me.transform.position - start, fwd) > 2);
             Assert.Equal(60, me.normalCam.fieldOfView, 1);
             float yaw = Yaw;
@@ -124,6 +124,13 @@ namespace Tests
             g.Do("key Escape", "key Escape", "key Escape", "frames 1");
             Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
             Assert.False(Cursor.visible);
+            // Pushed faster than it walks, walking on slows it by drag alone.
+            g.Do("axis Vertical 1");
+            me.ApplyMovementForce(me.transform.forward, 5000, MyId);
+            g.Do("frames 2");
+            float v = me.rig.velocity.magnitude;
+            g.Do("frames 10", "axis Vertical 0");
+            Assert.Equal(v * System.Math.Pow(0.98, 10), me.rig.velocity.magnitude, 1);
         }
 
         [Fact]
@@ -292,7 +299,7 @@ namespace Tests
             Ball.ReceiveConnectBall(2001);
             enemy.BallAttached = true;
             g.Turn(-66);
-            g.Do("axis Vertical 1", "frames 90", "mouse 0 40", "axis Vertical 0");
+            g.Do("axis Vertical 1", "frames 150", "mouse 0 50", "axis Vertical 0");
             Assert.True(enemy.IsInParabola);
             Assert.True(enemy.PushPower > 0);
             Assert.False(Charge.IsCharging);
@@ -322,7 +329,7 @@ namespace Tests
         {
             var g = Match();
             g.Turn(-90);
-            g.Do("key W 300");
+            g.Do("key W 400");
             bool fell = false;
             Assert.True(g.Until(() => (fell |= Me.transform.position.y > 30) && Me.grounded, 400));
             Assert.True(Flat(Me.transform.position, Mv2.TeamASpawnPoints[1].position) < 0.1f);

@@ -247,7 +247,7 @@ namespace Tests
             bool Shaken() => shaken |= Me.cameraParent.transform.localPosition != Scenes.CameraHeight;
             wall.WallTypeOnWall = 2;
             g.Turn(150);
-            g.Do("axis Vertical 1", "frames 20");
+            g.Do("axis Vertical 1", "frames 60");
             g.Until(() => Shaken(), 60, "mouse 0 1");
             Assert.True(Me.transform.position.x < -16.9f);
             Assert.False(shaken);
