@@ -1267,11 +1267,14 @@ namespace Com.Velderio.SimpleHostile
 
                 PushPower = MyChargeScript.AmountOfWallCanBeBroken_Current - MyChargeScript.AmountOfWallBroken_Current + ((PPCanBroke - PPBroke) * 4);
 
-                photonView.RPC("ChargeHitExplosion", RpcTarget.All, Pusher.GetComponentInParent<PhotonView>().ViewID);
+                // Every client runs this for its copy of the pushed player; only the owner's copy
+                // sends the effect and lets the ball go.
+                if (photonView.IsMine)
+                    photonView.RPC("ChargeHitExplosion", RpcTarget.All, Pusher.GetComponentInParent<PhotonView>().ViewID);
 
                 IsInParabola = true;
 
-                if (BallAttached && !WallExplodee)
+                if (BallAttached && !WallExplodee && photonView.IsMine)
                 {
                     StartBallRemoval(false);
                 }

@@ -304,9 +304,17 @@ namespace Tests
             Assert.True(enemy.PushPower > 0);
             Assert.False(Charge.IsCharging);
             Assert.True(Sound("Sound5_ChargeHit"));
+            // The effect and the loose ball are sent by the pushed player's own client, not ours.
+            Assert.Null(GameObject.Find("PushingVFX(Clone)"));
+            Assert.True(Ball.Attached);
+            // Pushed by it in turn while carrying: we fly, send the effect and let the ball go.
+            Ball.ReceiveConnectBall(MyId);
+            Me.BallAttached = true;
+            Me.RecieveExecuteParabola(MyId, 2, 0, 2001, false);
+            Assert.True(Me.IsInParabola);
             Assert.NotNull(GameObject.Find("PushingVFX(Clone)"));
             Assert.False(Ball.Attached);
-            Assert.False(enemy.BallAttached);
+            Assert.False(Me.BallAttached);
         }
 
         [Fact]
