@@ -259,6 +259,11 @@ namespace Com.Velderio.SimpleHostile
                         }
 
                     }
+                    else
+                    {
+                        LockedTarget = null;
+                        LockedOnObjectUI.GetComponent<Image>().enabled = false;
+                    }
                 }
                 // A lock starts only when charging begins while a target is aimed at; the target
                 // is then fixed until charging stops, because the aim ray is skipped while
@@ -280,8 +285,10 @@ namespace Com.Velderio.SimpleHostile
                 else if (!MyCharge.IsCharging && LockedOn)
                 {
 
-                    // Releasing the lock sends false so the target's warning icon clears.
-                    photonView.RPC("CheckIfILockedOn", RpcTarget.Others, LockedTarget.GetComponentInParent<PhotonView>().ViewID, false);
+                    // Releasing the lock sends false so the target's warning icon clears; a target
+                    // destroyed or gone during the charge gets nothing.
+                    if (LockedTarget != null)
+                        photonView.RPC("CheckIfILockedOn", RpcTarget.Others, LockedTarget.GetComponentInParent<PhotonView>().ViewID, false);
                     LockedOn = false;
                     LockedTarget = null;
 
@@ -292,10 +299,11 @@ namespace Com.Velderio.SimpleHostile
                     LockedOnObjectUI.transform.position = Myplayer.normalCam.WorldToScreenPoint(LockedTarget.transform.position + new Vector3(0, 2, 0));
                     LockedOnObjectUI.GetComponent<RectTransform>().localScale = DefaultIconSize * 6f / Vector3.Distance(LockedTarget.transform.position, transform.position);
                     Quaternion lookOnLook = Quaternion.LookRotation(LockedTarget.transform.position - transform.position, Vector3.up);
-                    // Zeroing x and z keeps only yaw so the body never tilts; the quaternion is
-                    // left unnormalised and RotateTowards works on it as is.
+                    // Zeroing x and z keeps only yaw so the body never tilts; normalising makes it
+                    // a unit rotation again.
                     lookOnLook.x = 0f;
                     lookOnLook.z = 0f;
+                    lookOnLook = Quaternion.Normalize(lookOnLook);
                     // Turn rate is LockOnPower degrees per second; at 50 a 90 degree turn takes
                     // 1.8 seconds.
                     transform.rotation = Quaternion.RotateTowards(transform.rotation, lookOnLook, Time.deltaTime * LockOnPower);
@@ -307,6 +315,9 @@ namespace Com.Velderio.SimpleHostile
             }
             else if (!ChargeLockingActive || Myplayer.BallAttached)
             {
+                if (LockedOn && LockedTarget != null)
+                    photonView.RPC("CheckIfILockedOn", RpcTarget.Others, LockedTarget.GetComponentInParent<PhotonView>().ViewID, false);
+                LockedOn = false;
                 if (LockedOnObjectUI.GetComponent<Image>().enabled)
                 {
                     LockedOnObjectUI.GetComponent<Image>().enabled = false;

@@ -288,6 +288,27 @@ namespace Tests
             Assert.True(Vector3.Angle(Me.transform.forward, new Vector3(dummy.x, 0, dummy.z)) < off - 1);
             g.Do("frames 3");
             Assert.Equal(new Color(0.7f, 0.7f, 0.7f, 1), icon.color);
+            // Aimed at open sky the target is let go: no icon, and a charge locks on to nothing.
+            g.Do("axis Mouse Y 1", "frames 9", "axis Mouse Y 0", "frames 1");
+            Assert.False(icon.enabled);
+            float yaw = Yaw;
+            g.Do("mouse 0 20");
+            Assert.False(icon.enabled);
+            Assert.Equal(yaw, Yaw, 1);
+            // The enemy, locked on, leaves mid-charge: the lock ends, and the dummy can be aimed at again.
+            g.Do("frames 1", "axis Mouse Y -1", "frames 9", "axis Mouse Y 0");
+            enemy = Avatar(2001).transform.position - Me.transform.position;
+            g.Turn((float)(System.Math.Atan2(enemy.x, enemy.z) * 180 / System.Math.PI) - Yaw);
+            Input.SetMouseButton(0, true);
+            g.Do("frames 5");
+            Assert.Equal(Color.red, icon.color);
+            g.Do("leave", "frames 2");
+            Input.SetMouseButton(0, false);
+            g.Do("frames 3");
+            g.Turn((float)(System.Math.Atan2(dummy.x, dummy.z) * 180 / System.Math.PI) - Yaw);
+            g.Do("frames 1");
+            Assert.True(icon.enabled);
+            Assert.Equal(new Color(0.7f, 0.7f, 0.7f, 1), icon.color);
             Assert.DoesNotContain("Exception", g.Out.ToString());
         }
 
