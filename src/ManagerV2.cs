@@ -205,7 +205,11 @@ namespace Com.Velderio.SimpleHostile
             }
             
             //Managing Beacon
-            if (FindObjectOfType<GameBall>().Attached == false && FindObjectOfType<GameBall>().KinematicActive == false)
+            if (FindObjectOfType<GameBall>() == null)
+            {
+                BBeacon.SetActive(false);
+            }
+            else if (FindObjectOfType<GameBall>().Attached == false && FindObjectOfType<GameBall>().KinematicActive == false)
             {
                 if (ActiveWorldBall.GetComponent<Rigidbody>().velocity.magnitude <= 2 &&
                     ActiveWorldBall.GetComponent<Rigidbody>().velocity.y <= 0)
@@ -225,7 +229,7 @@ namespace Com.Velderio.SimpleHostile
                 BBeacon.SetActive(false);
             }
             
-            if (FindObjectOfType<GameBall>().Attached == true)
+            if (FindObjectOfType<GameBall>() != null && FindObjectOfType<GameBall>().Attached == true)
             {
                 if (FindObjectOfType<GameBall>().ConnectPlayerViewID != FindObjectOfType<ManagerV2>().LocalPlayer.GetComponent<PhotonView>().ViewID)
                 {

@@ -255,6 +255,11 @@ namespace Tests
             g.Do("frames 1");
             Assert.False(Charge.IsCharging);
             Assert.False(Charge.OnMeChargeSound.isPlaying);
+            // Joining after two per team, no ball is made; the vignette still follows the charge.
+            new Game().Do("click MainMenu CreateMatch", "frames 3", "join A", "join A", "join B", "join B", "click Manager JoinTeamA", "frames 2", "mouse 0 10");
+            Assert.Null(Ball);
+            Vignette(out c);
+            Assert.Equal(new Color(102f / 255, 1, 1), c);
         }
 
         [Fact]
