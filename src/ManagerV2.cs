@@ -236,12 +236,12 @@ namespace Com.Velderio.SimpleHostile
                     PlayerBeacon.SetActive(true);
                     PlayerBeacon.transform.position = PhotonView.Find(FindObjectOfType<GameBall>().ConnectPlayerViewID).transform.position + new Vector3(0,8.6f, 0);
                     if (PhotonView.Find(FindObjectOfType<GameBall>().ConnectPlayerViewID).GetComponent<Player>().TeamA == true
-                        && PlayerBeacon.GetComponent<MeshRenderer>().material != TeamABeaconMat)
+                        && PlayerBeacon.GetComponent<MeshRenderer>().sharedMaterial != TeamABeaconMat)
                     {
                         PlayerBeacon.GetComponent<MeshRenderer>().material = TeamABeaconMat;
                     }
                     else if(PhotonView.Find(FindObjectOfType<GameBall>().ConnectPlayerViewID).GetComponent<Player>().TeamB == true
-                        && PlayerBeacon.GetComponent<MeshRenderer>().material != TeamBBeaconMat)
+                        && PlayerBeacon.GetComponent<MeshRenderer>().sharedMaterial != TeamBBeaconMat)
                     {
                         PlayerBeacon.GetComponent<MeshRenderer>().material = TeamBBeaconMat;
                     }

@@ -380,12 +380,12 @@ namespace Com.Velderio.SimpleHostile
                 if(photonView.gameObject.GetComponent<Player>() != null)
                 {
                     //Player on team A
-                    if (photonView.gameObject.GetComponent<Player>().TeamA && photonView.gameObject.GetComponent<Player>().PlayerMatInput.material != photonView.gameObject.GetComponent<Player>().Mat_TeamA)
+                    if (photonView.gameObject.GetComponent<Player>().TeamA && photonView.gameObject.GetComponent<Player>().PlayerMatInput.sharedMaterial != photonView.gameObject.GetComponent<Player>().Mat_TeamA)
                     {
                         photonView.gameObject.GetComponent<Player>().PlayerMatInput.material = photonView.gameObject.GetComponent<Player>().Mat_TeamA;
                     }
                     //Player on team B
-                    else if (photonView.gameObject.GetComponent<Player>().TeamB && photonView.gameObject.GetComponent<Player>().PlayerMatInput.material != photonView.gameObject.GetComponent<Player>().Mat_TeamB)
+                    else if (photonView.gameObject.GetComponent<Player>().TeamB && photonView.gameObject.GetComponent<Player>().PlayerMatInput.sharedMaterial != photonView.gameObject.GetComponent<Player>().Mat_TeamB)
                     {
                         photonView.gameObject.GetComponent<Player>().PlayerMatInput.material = photonView.gameObject.GetComponent<Player>().Mat_TeamB;
                     }

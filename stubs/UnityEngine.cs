@@ -556,6 +556,8 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material;
+        // No per-renderer copies here, so the shared material is the one set.
+        public Material sharedMaterial => material;
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
