@@ -63,10 +63,10 @@ namespace Com.Velderio.SimpleHostile
             // DefaultIconSize stay unset on other clients' copies.
             if (photonView.IsMine)
             {
-                LockedOnObjectUI = GameObject.Find("HUD/LockedOnUi").gameObject;
-                TeamMateIcon.Add(GameObject.Find("HUD/TeamMateUI").gameObject);
-                TeamMateIcon.Add(GameObject.Find("HUD/TeamMateUI (1)").gameObject);
-                TeamMateIcon.Add(GameObject.Find("HUD/TeamMateUI (2)").gameObject);
+                LockedOnObjectUI = GameObject.Find("HUD/LockedOnUi");
+                TeamMateIcon.Add(GameObject.Find("HUD/TeamMateUI"));
+                TeamMateIcon.Add(GameObject.Find("HUD/TeamMateUI (1)"));
+                TeamMateIcon.Add(GameObject.Find("HUD/TeamMateUI (2)"));
                 // The first marker's scale is the base for every marker and the lock-on icon; the
                 // distance scaling below multiplies it.
                 DefaultIconSize = TeamMateIcon[0].GetComponent<RectTransform>().localScale;
@@ -176,7 +176,7 @@ namespace Com.Velderio.SimpleHostile
                                 // last state.
                                 if (hit.transform.gameObject.tag != "Player")
                                 {
-                                    TeamMateIcon[i].gameObject.GetComponent<Image>().enabled = true;
+                                    TeamMateIcon[i].GetComponent<Image>().enabled = true;
                                     TeamMateIcon[i].transform.position = Myplayer.normalCam.WorldToScreenPoint(Enemy.transform.position + new Vector3(0, 1.5f, 0));
                                     // Size falls off with distance: at 10 units the marker is at
                                     // base scale, at 20 units half, at 5 units double.
@@ -184,7 +184,7 @@ namespace Com.Velderio.SimpleHostile
                                 }
                                 else
                                 {
-                                    TeamMateIcon[i].gameObject.GetComponent<Image>().enabled = false;
+                                    TeamMateIcon[i].GetComponent<Image>().enabled = false;
                                 }
                             }
 
@@ -192,13 +192,13 @@ namespace Com.Velderio.SimpleHostile
                         }
                         else
                         {
-                            TeamMateIcon[i].gameObject.GetComponent<Image>().enabled = false;
+                            TeamMateIcon[i].GetComponent<Image>().enabled = false;
                         }
 
                     }
                     else
                     {
-                        TeamMateIcon[i].gameObject.GetComponent<Image>().enabled = false;
+                        TeamMateIcon[i].GetComponent<Image>().enabled = false;
                     }
                 }
 
@@ -206,9 +206,9 @@ namespace Com.Velderio.SimpleHostile
             }
             else
             {
-                TeamMateIcon[0].gameObject.GetComponent<Image>().enabled = false;
-                TeamMateIcon[1].gameObject.GetComponent<Image>().enabled = false;
-                TeamMateIcon[2].gameObject.GetComponent<Image>().enabled = false;
+                TeamMateIcon[0].GetComponent<Image>().enabled = false;
+                TeamMateIcon[1].GetComponent<Image>().enabled = false;
+                TeamMateIcon[2].GetComponent<Image>().enabled = false;
             }
 
 

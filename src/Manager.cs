@@ -76,10 +76,10 @@ namespace Com.Velderio.SimpleHostile
             Goal.GetComponent<CentralGoal>().enabled = false;
             PhotonNetwork.SendRate = 30;
             PhotonNetwork.SerializationRate = 20;
-            HUD = GameObject.Find("HUD").gameObject;
+            HUD = GameObject.Find("HUD");
             HUD.SetActive(false);
             mv2.enabled = false;
-            TeamSettupUI = GameObject.Find("TeamChooseScreen").gameObject;
+            TeamSettupUI = GameObject.Find("TeamChooseScreen");
         }
 
 

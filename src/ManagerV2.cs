@@ -326,7 +326,7 @@ namespace Com.Velderio.SimpleHostile
             GameObject.Find("HUD/GameplayStuff/GameInfo").GetComponent<Text>().text = "Restarting Match Soon";
             yield return new WaitForSeconds(7f);
             GameObject.Find("HUD/GameplayStuff/WinImage").GetComponent<Image>().sprite = null;
-            GameObject.Find("HUD/GameplayStuff/WinImage").gameObject.SetActive(false);
+            GameObject.Find("HUD/GameplayStuff/WinImage").SetActive(false);
             TeamAScore = 0;
             TeamBScore = 0;
             GameEnd = false;

@@ -147,7 +147,7 @@ namespace Com.Velderio.SimpleHostile
             if (p_stream.IsWriting)
             {
 
-                p_stream.SendNext((int)(weaponParent.transform.localEulerAngles.x * 100f));
+                p_stream.SendNext((int)(weaponParent.localEulerAngles.x * 100f));
 
                 p_stream.SendNext(TeamA);
 
@@ -262,7 +262,7 @@ namespace Com.Velderio.SimpleHostile
 
                 DefaultSpeed = speed;
 
-                BuffBox = GameObject.Find("HUD/Timers Border/BuffBox").gameObject;
+                BuffBox = GameObject.Find("HUD/Timers Border/BuffBox");
                 Buff_Name = GameObject.Find("HUD/Timers Border/BuffBox/BuffName").GetComponent<Text>();
                 Buff_Time = GameObject.Find("HUD/Timers Border/BuffBox/BuffTime").GetComponent<Text>();
                 BuffBox.SetActive(false);
@@ -550,11 +550,11 @@ namespace Com.Velderio.SimpleHostile
 
                 if (TeamA)
                 {
-                    moveToSpawnBelow = FindObjectOfType<ManagerV2>().TeamASpawnPoints[1].transform.position;
+                    moveToSpawnBelow = FindObjectOfType<ManagerV2>().TeamASpawnPoints[1].position;
                 }
                 else if (TeamB)
                 {
-                    moveToSpawnBelow = FindObjectOfType<ManagerV2>().TeamBSpawnPoints[1].transform.position;
+                    moveToSpawnBelow = FindObjectOfType<ManagerV2>().TeamBSpawnPoints[1].position;
                 }
             }
             else if ((transform.position.y < -1.65f) && transform.position != new Vector3(moveToSpawnBelow.x, transform.position.y, moveToSpawnBelow.z) == true)
@@ -940,14 +940,14 @@ namespace Com.Velderio.SimpleHostile
         {
             GameObject SoundObj = Instantiate(FindObjectOfType<ManagerV2>().SoundMakerWW, this.transform.position, Quaternion.identity);
 
-            var sounds = SoundObj.gameObject.GetComponent<SoundMakerWW>().ListedSounds;
+            var sounds = SoundObj.GetComponent<SoundMakerWW>().ListedSounds;
             if (SoundID < 0 || SoundID >= sounds.Count())
             {
                 Destroy(SoundObj);
                 return;
             }
 
-            SoundObj.gameObject.GetComponent<AudioSource>().clip = sounds[SoundID];
+            SoundObj.GetComponent<AudioSource>().clip = sounds[SoundID];
 
            
 

@@ -217,7 +217,7 @@ namespace Com.Velderio.SimpleHostile.Start
                 var src = sound.GetComponent<AudioSource>();
                 o.WriteLine("sound " + src.clip?.name + " volume " + F(src.volume) + " pitch " + F(src.pitch) + (src.isPlaying ? " playing" : ""));
             }
-            foreach (var vfx in Object.FindObjectsOfType<Transform>().Where(t => t.name == "PushingVFX(Clone)")) o.WriteLine("effect PushingVFX at " + V(vfx.transform.position));
+            foreach (var vfx in Object.FindObjectsOfType<Transform>().Where(t => t.name == "PushingVFX(Clone)")) o.WriteLine("effect PushingVFX at " + V(vfx.position));
         }
 
         // Active texts, enabled images (colour, sprite, place when moved), sliders.

@@ -51,7 +51,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
         public Transform transform => tr;
-        public GameObject gameObject => this;
 
         public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)), true)
         {
