@@ -78,9 +78,9 @@ namespace Com.Velderio.SimpleHostile
         /// Nothing is sent or read, so no look or lock state is synced through this stream; targets
         /// learn of a lock only through the RPC.
         /// </summary>
-        public void OnPhotonSerializeView(PhotonStream m_stream, PhotonMessageInfo m_message)
+        public void OnPhotonSerializeView(PhotonStream p_stream, PhotonMessageInfo p_message)
         {
-            if (m_stream.IsWriting)
+            if (p_stream.IsWriting)
             {
 
             }

@@ -51,22 +51,22 @@ namespace Com.Velderio.SimpleHostile
         /// Written and read in the same order; changing one side without the other misreads every
         /// field.
         /// </summary>
-        public void OnPhotonSerializeView(PhotonStream k_stream, PhotonMessageInfo k_message)
+        public void OnPhotonSerializeView(PhotonStream p_stream, PhotonMessageInfo p_message)
         {
-            if (k_stream.IsWriting)
+            if (p_stream.IsWriting)
             {
-                k_stream.SendNext(TeamAPlayersNames);
-                k_stream.SendNext(TeamBPlayersNames);
-                k_stream.SendNext(NoOfTeamAPlayer);
-                k_stream.SendNext(NoOfTeamBPlayer);
+                p_stream.SendNext(TeamAPlayersNames);
+                p_stream.SendNext(TeamBPlayersNames);
+                p_stream.SendNext(NoOfTeamAPlayer);
+                p_stream.SendNext(NoOfTeamBPlayer);
             }
             else
             {
-                TeamAPlayersNames = (int[])k_stream.ReceiveNext();
-                TeamBPlayersNames = (int[])k_stream.ReceiveNext();
+                TeamAPlayersNames = (int[])p_stream.ReceiveNext();
+                TeamBPlayersNames = (int[])p_stream.ReceiveNext();
 
-                NoOfTeamAPlayer = (int)k_stream.ReceiveNext();
-                NoOfTeamBPlayer = (int)k_stream.ReceiveNext();
+                NoOfTeamAPlayer = (int)p_stream.ReceiveNext();
+                NoOfTeamBPlayer = (int)p_stream.ReceiveNext();
             }
             
         }

@@ -70,44 +70,44 @@ namespace Com.Velderio.SimpleHostile
         #endregion
         private GameObject WinImage;
         
-        public void OnPhotonSerializeView(PhotonStream r_stream, PhotonMessageInfo r_message)
+        public void OnPhotonSerializeView(PhotonStream p_stream, PhotonMessageInfo p_message)
         {
             //From Master Client To Others
-            if (r_stream.IsWriting)
+            if (p_stream.IsWriting)
             {
-                r_stream.SendNext(PlayerCount);
-                r_stream.SendNext(TeamAScore);
-                r_stream.SendNext(TeamBScore);
-                r_stream.SendNext(ballishere);
+                p_stream.SendNext(PlayerCount);
+                p_stream.SendNext(TeamAScore);
+                p_stream.SendNext(TeamBScore);
+                p_stream.SendNext(ballishere);
 
                 //Gameplay System
-                r_stream.SendNext(GameStarted);
-                r_stream.SendNext(TeamAPlayers);
-                r_stream.SendNext(TeamBPlayers);
-                r_stream.SendNext(RequiredPlayersToStart);
-                r_stream.SendNext(GameStarted);
-                r_stream.SendNext(Countdown);
-                r_stream.SendNext(WinScore);
-                r_stream.SendNext(GoalRandomMap);
-                r_stream.SendNext(PassingAllowed);
+                p_stream.SendNext(GameStarted);
+                p_stream.SendNext(TeamAPlayers);
+                p_stream.SendNext(TeamBPlayers);
+                p_stream.SendNext(RequiredPlayersToStart);
+                p_stream.SendNext(GameStarted);
+                p_stream.SendNext(Countdown);
+                p_stream.SendNext(WinScore);
+                p_stream.SendNext(GoalRandomMap);
+                p_stream.SendNext(PassingAllowed);
             }
             //From Others To Master Client 
             else
             {
-                PlayerCount = (int)r_stream.ReceiveNext();
-                TeamAScore = (int)r_stream.ReceiveNext();
-                TeamBScore = (int)r_stream.ReceiveNext();
-                ballishere = (bool)r_stream.ReceiveNext();
+                PlayerCount = (int)p_stream.ReceiveNext();
+                TeamAScore = (int)p_stream.ReceiveNext();
+                TeamBScore = (int)p_stream.ReceiveNext();
+                ballishere = (bool)p_stream.ReceiveNext();
 
-                GameStarted = (bool)r_stream.ReceiveNext();
-                TeamAPlayers = (int[])r_stream.ReceiveNext();
-                TeamBPlayers = (int[])r_stream.ReceiveNext();
-                RequiredPlayersToStart = (int)r_stream.ReceiveNext();
-                GameStarted = (bool)r_stream.ReceiveNext();
-                Countdown = (float)r_stream.ReceiveNext();
-                WinScore = (int)r_stream.ReceiveNext();
-                GoalRandomMap = (bool)r_stream.ReceiveNext();
-                PassingAllowed = (bool)r_stream.ReceiveNext();
+                GameStarted = (bool)p_stream.ReceiveNext();
+                TeamAPlayers = (int[])p_stream.ReceiveNext();
+                TeamBPlayers = (int[])p_stream.ReceiveNext();
+                RequiredPlayersToStart = (int)p_stream.ReceiveNext();
+                GameStarted = (bool)p_stream.ReceiveNext();
+                Countdown = (float)p_stream.ReceiveNext();
+                WinScore = (int)p_stream.ReceiveNext();
+                GoalRandomMap = (bool)p_stream.ReceiveNext();
+                PassingAllowed = (bool)p_stream.ReceiveNext();
             }
         }
         
