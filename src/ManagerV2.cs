@@ -366,7 +366,7 @@ namespace Com.Velderio.SimpleHostile
                     Countdown -= Time.deltaTime;
                 }
                 GameObject.Find("HUD/GameplayStuff/Timer").GetComponent<Text>().text =
-                    (Mathf.Round(Countdown * 1f) / (1f)).ToString();
+                    Mathf.Round(Countdown).ToString();
                 yield return null;
             }
 

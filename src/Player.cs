@@ -320,7 +320,7 @@ namespace Com.Velderio.SimpleHostile
                 if (MyChargeScript.IsCharging && TeamA == collision.gameObject.GetComponent<Player>().TeamB )
                 {
 
-                    Photon.Pun.PhotonView.Find(collision.gameObject.GetComponentInParent<PhotonView>().ViewID).gameObject.GetComponent<Player>().RecieveExecuteParabola(collision.gameObject.GetComponentInParent<PhotonView>().ViewID,
+                    PhotonView.Find(collision.gameObject.GetComponentInParent<PhotonView>().ViewID).gameObject.GetComponent<Player>().RecieveExecuteParabola(collision.gameObject.GetComponentInParent<PhotonView>().ViewID,
                         MyChargeScript.AmountOfWallCanBeBroken_Current,
                         MyChargeScript.AmountOfWallBroken_Current,
                         SelfViewID,
@@ -1123,7 +1123,7 @@ namespace Com.Velderio.SimpleHostile
         [PunRPC]
         private void ChargeHitExplosion(int HitID)
         {
-            GameObject vfxx = Instantiate(PushingVFX, transform.position, Quaternion.LookRotation(PhotonView.Find(HitID).transform.forward));
+            Instantiate(PushingVFX, transform.position, Quaternion.LookRotation(PhotonView.Find(HitID).transform.forward));
         }
 
         //A function ran at initialization to make sure that the local player and enemy player data is the same. SORRY FOR THE BRUTE FORCE BUT THIS IS IMPORTANT
@@ -1366,7 +1366,7 @@ namespace Com.Velderio.SimpleHostile
 
 
 
-                    Buff_Time.text = (LastingTime - (Mathf.Round(t * 1) / 1) ).ToString();
+                    Buff_Time.text = (LastingTime - Mathf.Round(t)).ToString();
 
                     StartCoroutine(ResetBuffBox(true, LastingTime - t));
 
@@ -1395,7 +1395,7 @@ namespace Com.Velderio.SimpleHostile
 
 
 
-                    Buff_Time.text = (LastingTime - (Mathf.Round(t * 1) / 1)).ToString();
+                    Buff_Time.text = (LastingTime - Mathf.Round(t)).ToString();
 
                     StartCoroutine(ResetBuffBox(true, LastingTime - t));
 
