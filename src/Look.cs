@@ -2,7 +2,6 @@ using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 using System.Collections.Generic;
 
 namespace Com.Velderio.SimpleHostile

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine, UnityEngine.SceneManagement, UnityEngine.Assertions), written for this
+// Stand-in for the Unity engine (UnityEngine, UnityEngine.SceneManagement), written for this
 // project; only the members that the project calls, plus the host's part (Engine, SceneManager.AddScene,
 // Resources.Add, Input.Set*). Plain, but doing the real work: objects, the frame, coroutines, box physics, input.
 using System;
@@ -788,11 +788,6 @@ namespace UnityEngine.SceneManagement
         }
         internal static void Reset() { builders.Clear(); pending = -1; }
     }
-}
-
-namespace UnityEngine.Assertions
-{
-    public static class Assert { }
 }
 
 namespace UnityEngine
