@@ -158,8 +158,8 @@ namespace Com.Velderio.SimpleHostile
                     if (myTeam[i] != 0 && myTeam[i] != Myplayer.SelfViewID)
                     {
 
-                        GameObject Enemy = PhotonView.Find(myTeam[i]).gameObject;
-                        Vector3 relativePosition = Enemy.transform.position - transform.position;
+                        GameObject TeamMate = PhotonView.Find(myTeam[i]).gameObject;
+                        Vector3 relativePosition = TeamMate.transform.position - transform.position;
                         // The field of view is vertical degrees, used here as a half-angle cone; a
                         // teammate 50 degrees off-centre with a 60 degree FOV counts as in view.
                         if (Vector3.Angle(relativePosition, normalCam.forward) < normalCam.GetComponent<Camera>().fieldOfView)
@@ -176,10 +176,10 @@ namespace Com.Velderio.SimpleHostile
                                 if (hit.transform.gameObject.tag != "Player")
                                 {
                                     TeamMateIcon[i].GetComponent<Image>().enabled = true;
-                                    TeamMateIcon[i].transform.position = Myplayer.normalCam.WorldToScreenPoint(Enemy.transform.position + new Vector3(0, 1.5f, 0));
+                                    TeamMateIcon[i].transform.position = Myplayer.normalCam.WorldToScreenPoint(TeamMate.transform.position + new Vector3(0, 1.5f, 0));
                                     // Size falls off with distance: at 10 units the marker is at
                                     // base scale, at 20 units half, at 5 units double.
-                                    TeamMateIcon[i].GetComponent<RectTransform>().localScale = DefaultIconSize * 10f / Vector3.Distance(Enemy.transform.position, transform.position);
+                                    TeamMateIcon[i].GetComponent<RectTransform>().localScale = DefaultIconSize * 10f / Vector3.Distance(TeamMate.transform.position, transform.position);
                                 }
                                 else
                                 {
