@@ -28,7 +28,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job01_Menu_StartsUnpausedWithFreeCursor()
+        public void Menu_StartsUnpausedWithFreeCursor()
         {
             var g = new Game();
             Assert.NotNull(GameObject.Find("MainMenu"));
@@ -43,21 +43,21 @@ namespace Tests
         }
 
         [Fact]
-        public void Job02_CreateMatch_LoadsMatchAsMasterWithTeamChoice()
+        public void CreateMatch_LoadsMatchAsMasterWithTeamChoice()
         {
             new Game().Do("click MainMenu CreateMatch", "frames 3");
             AssertTeamChoice();
         }
 
         [Fact]
-        public void Job03_JoinMatch_NoOpenRoom_CreatesOne()
+        public void JoinMatch_NoOpenRoom_CreatesOne()
         {
             new Game().Do("click MainMenu JoinMatch", "frames 3");
             AssertTeamChoice();
         }
 
         [Fact]
-        public void Job04_Quit_EndsProgram()
+        public void Quit_EndsProgram()
         {
             var g = new Game().Do("click MainMenu QuitGame", "frames 5");
             Assert.True(g.C.Quit);
@@ -65,7 +65,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job05_ChooseTeam_SpawnsInTeamColourAndShowsHud()
+        public void ChooseTeam_SpawnsInTeamColourAndShowsHud()
         {
             Match("B");
             var me = Me;
@@ -79,7 +79,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job06_MatchStart_CountsDownThenPlacesPlayersAndThrowsBall()
+        public void MatchStart_CountsDownThenPlacesPlayersAndThrowsBall()
         {
             var g = Match();
             Assert.NotNull(Ball);
@@ -101,7 +101,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job07_MoveAndLook_WalksTurnsPitchesWithinLimit()
+        public void MoveAndLook_WalksTurnsPitchesWithinLimit()
         {
             var g = Match();
             var me = Me;
@@ -134,7 +134,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job08_Pause_ShowsMenuAndFreezesPlayer()
+        public void Pause_ShowsMenuAndFreezesPlayer()
         {
             var g = Match().Do("key Escape");
             Assert.True(Pause.paused);
@@ -150,7 +150,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job09_Ball_AttachSlowsAndDarkens_PassThrowsAlongCamera()
+        public void Ball_AttachSlowsAndDarkens_PassThrowsAlongCamera()
         {
             var g = Match();
             Assert.True(g.Walk(1, () => Me.BallAttached, 150));
@@ -172,7 +172,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_Goal_ScoresThrowsBallAndResetsPlayers()
+        public void Goal_ScoresThrowsBallAndResetsPlayers()
         {
             var g = Match();
             g.ScoreGoal();
@@ -186,7 +186,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job11_Win_ShowsWinImageThenRestarts()
+        public void Win_ShowsWinImageThenRestarts()
         {
             var g = Match().Do("key I");
             Assert.True(g.Until(() => Mv2.ReadyRPCRecieved == 1, 500));
@@ -204,7 +204,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_GoalZone_GivesOtherTeamAPoint()
+        public void GoalZone_GivesOtherTeamAPoint()
         {
             var g = Match();
             g.Turn(72);
@@ -215,7 +215,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job13_AirDash_LiftsEmptiesSliderThenRefuses()
+        public void AirDash_LiftsEmptiesSliderThenRefuses()
         {
             var g = Match();
             var slider = Object.FindObjectOfType<AirDashUI>().AirDashSlider;
@@ -235,7 +235,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_Charge_DrainsMeterRaisesLevelSlowsTurning()
+        public void Charge_DrainsMeterRaisesLevelSlowsTurning()
         {
             var g = Match().Do("key L");
             float yaw = Yaw;
@@ -263,7 +263,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job15_LockOn_GreyOnEnemyRedWhileChargingToggledByL()
+        public void LockOn_GreyOnEnemyRedWhileChargingToggledByL()
         {
             var g = Match().Do("join B");
             g.Turn(-66);
@@ -318,7 +318,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job16_ChargePush_KnocksEnemyFlyingAndItsBallLoose()
+        public void ChargePush_KnocksEnemyFlyingAndItsBallLoose()
         {
             var g = Match().Do("join B");
             var enemy = Avatar(2001);
@@ -344,7 +344,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job17_TeammateMarkers_ShownWhenHiddenGreenToggledByU()
+        public void TeammateMarkers_ShownWhenHiddenGreenToggledByU()
         {
             var g = Match().Do("join A", "frames 1");
             var marker = Img("TeamMateUI (1)");
@@ -359,7 +359,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job18_Fall_OffTheEdgeComesBackAtTeamSpawn()
+        public void Fall_OffTheEdgeComesBackAtTeamSpawn()
         {
             var g = Match();
             g.Turn(-90);
@@ -370,7 +370,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job19_OtherPlayer_ShownInTeamColourThenLeaves()
+        public void OtherPlayer_ShownInTeamColourThenLeaves()
         {
             var g = Match().Do("join B", "frames 2");
             var other = Avatar(2001);
@@ -389,7 +389,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job20_Mute_MTogglesAudio()
+        public void Mute_MTogglesAudio()
         {
             var g = Match().Do("key M");
             Assert.True(AudioListener.pause);
@@ -398,7 +398,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job21_Calls_ForcesMasterChangeAndOwnParabola()
+        public void Calls_ForcesMasterChangeAndOwnParabola()
         {
             var g = Match().Do("join B");
             var me = Me;
